@@ -157,12 +157,12 @@ namespace syneRio
 
     public static ushort GetMaxZoneId()
     {
-      return (ushort) StatusDispatcher.maxAreaSubscribed;
+      return (ushort) StatusDispatcher.maxZoneSubscribed;
     }
 
     public static ushort GetMaxAreaId()
     {
-      return (ushort) StatusDispatcher.maxZoneSubscribed;
+      return (ushort) StatusDispatcher.maxAreaSubscribed;
     }
 
     /// <summary>

@@ -429,9 +429,9 @@ namespace syneRio
 
     public static byte[] BuildAreaCommand(int area, TexecomAreaCommand command)
     {
-      // Layout: code, mode, then a 16-bit area mask with areas 1 to 8 in byte 2 and areas 9 to 16
-      // in byte 1.
-      byte[] numArray = new byte[3]{ (byte) 0, (byte) 0, (byte) 0 };
+      // Layout: code, mode, then a 16-bit area mask with areas 9 to 16 in byte 2 and areas 1 to 8
+      // in byte 3.
+      byte[] numArray = new byte[4]{ (byte) 0, (byte) 0, (byte) 0, (byte) 0 };
       numArray[0] = (byte) 6;
       switch (command)
       {
@@ -448,9 +448,9 @@ namespace syneRio
           numArray[1] = (byte) 3;
           break;
       }
-      // Example: area 10 gives index 2 - 9/8 = 1 and bit 9 % 8 = 1, so byte 1 = 0x02. area must be
+      // Example: area 10 gives index 3 - 9/8 = 2 and bit 9 % 8 = 1, so byte 2 = 0x02. area must be
       // 1 to 16 to land in the mask bytes. Only one area bit is ever set.
-      numArray[2 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
+      numArray[3 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
       return numArray;
     }
 
@@ -478,15 +478,16 @@ namespace syneRio
     }
 
     /// <summary>
-    /// Expects two 16-character lines in payload bytes 0 to 15 and 16 to 31. If the payload is
-    /// shorter, the read error is logged and the placeholder text stays in place.
+    /// Expects two 16-character lines in payload bytes 0 to 15 and 16 to 31. Only a one-byte
+    /// reply is an ACK or a NAK. If the payload is shorter, the read error is logged and the
+    /// placeholder text stays in place.
     /// </summary>
     public static string[] ParseLcdDisplay(byte[] payload)
     {
       string[] strArray;
       string[] strArray1 = new string[2] { "BAD LCD", "RESPONSE" };
       strArray = strArray1;
-      bool flag = TexecomProtocol.IsAck(payload);
+      bool flag = payload.Length != 1 || TexecomProtocol.IsAck(payload);
       if (!flag)
       {
         ErrorLog.Error("{0}: NAK received from LCD request. Please check your panel settings and UDL password", new object[1] { (object) TexecomProtocol.LogSource });

@@ -546,9 +546,11 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                                                 this.printDiag("Response: NAK");
                                             }
                                         }
-                                        // Any response returns the connection to Idle, whether or
-                                        // not it matched.
-                                        this.serverConnectionState = ConnectionState.Idle;
+                                        // Any response after logon returns the connection to Idle,
+                                        // whether or not it matched; a refused logon leaves it
+                                        // waiting for the next logon attempt.
+                                        if (this.serverConnectionState != ConnectionState.ConnectedPreAuth)
+                                            this.serverConnectionState = ConnectionState.Idle;
                                         break;
                                     // Unsolicited events do not change the connection state or
                                     // complete the command in flight.

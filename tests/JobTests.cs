@@ -121,36 +121,37 @@ namespace Tests
         [Fact]
         public void Keypad_SendsTheKeyCodes()
         {
-            int mark = fx.Mark;
-            fx.Push("manager", "VKP_1");
-            fx.Push("manager", "VKP_0");
-            Assert.True(fx.WaitForDiagnostic(mark, "Received valid SendKeyPress", 5000));
-            Thread.Sleep(1500);
+            foreach (string key in new[] { "VKP_1", "VKP_0" })
+            {
+                int mark = fx.Mark;
+                fx.Push("manager", key);
+                Assert.True(fx.WaitForDiagnostic(mark, "Received valid SendKeyPress", 10000), key);
+            }
             int lcd = fx.Mark;
             fx.Push("manager", "REQUESTLCDDISPLAY");
-            Assert.True(fx.WaitFor(lcd, "manager", "LCDLINE2$", v => v.TrimEnd().EndsWith("10"), 5000));
+            Assert.True(fx.WaitFor(lcd, "manager", "LCDLINE2$", v => v.TrimEnd().EndsWith("10"), 10000));
         }
 
         [Fact]
         public void Debug_PrintsDiagnosticsOnlyWhileHigh()
         {
             var console = new StringWriter();
-            TextWriter original = Console.Out;
-            Console.SetOut(TextWriter.Synchronized(console));
+            TextWriter original = Console.Out, synchronized = TextWriter.Synchronized(console);
+            Func<string> printed = () => { lock (synchronized) return console.ToString(); };
+            Console.SetOut(synchronized);
             try
             {
                 fx.Push("manager", "DEBUG", 1);
+                fx.Push("manager", "REQUESTLCDDISPLAY");
+                Assert.True(ProgramFixture.Eventually(() => printed().Contains("Sending: [0x74] [0x43] [0x06]"), 10000));
+                Assert.Contains("Texecom Diag: Enqueuing message: LcdStatusReq", printed());
+                fx.Push("manager", "DEBUG", 0);
+                Thread.Sleep(500);
+                lock (synchronized) console.GetStringBuilder().Clear();
                 int mark = fx.Mark;
                 fx.Push("manager", "REQUESTLCDDISPLAY");
-                Assert.True(fx.WaitFor(mark, "manager", "LCDLINE1$", v => true, 5000));
-                Assert.Contains("Texecom Diag: Enqueuing message: LcdStatusReq", console.ToString());
-                Assert.Contains("Sending: [0x74] [0x43]", console.ToString());
-                fx.Push("manager", "DEBUG", 0);
-                console.GetStringBuilder().Clear();
-                mark = fx.Mark;
-                fx.Push("manager", "REQUESTLCDDISPLAY");
-                Assert.True(fx.WaitFor(mark, "manager", "LCDLINE1$", v => true, 5000));
-                Assert.DoesNotContain("Texecom Diag", console.ToString());
+                Assert.True(fx.WaitForDiagnostic(mark, "Received valid GetLcdDisplay", 10000));
+                Assert.DoesNotContain("Texecom Diag", printed());
             }
             finally
             {

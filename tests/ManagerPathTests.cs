@@ -88,7 +88,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Queue_DropsACommandWhenFull()
+        public void Queue_DropsACommandWhenFullAndIgnoresARepeatStillQueued()
         {
             fx.UseRealPanel();
             int mark = fx.Mark;
@@ -98,6 +98,8 @@ namespace Tests
             Thread.Sleep(1000);
             int lcd = fx.Mark;
             fx.Push("manager", "REQUESTLCDDISPLAY");
+            fx.Push("manager", "REQUESTLCDDISPLAY");
+            Assert.True(fx.WaitForDiagnostic(lcd, "Ignoring command, already in queue", 0));
             Assert.True(fx.WaitFor(lcd, "manager", "LCDLINE2$", v => v.EndsWith("5555"), 30000));
         }
     }

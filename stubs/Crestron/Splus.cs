@@ -122,11 +122,12 @@ namespace Crestron.Logos.SplusObjects
         protected void Changed(object value) { Owner.RaiseOutputChanged(this, value); }
     }
 
-    public class DigitalOutput : Output
+    /// <summary>A digital or analog output: a change of value reaches the host.</summary>
+    public abstract class UShortOutput : Output
     {
         private ushort value;
 
-        public DigitalOutput(uint index, SplusObject owner) : base(index, owner) { }
+        protected UShortOutput(uint index, SplusObject owner) : base(index, owner) { }
 
         public ushort Value
         {
@@ -140,22 +141,14 @@ namespace Crestron.Logos.SplusObjects
         }
     }
 
-    public class AnalogOutput : Output
+    public class DigitalOutput : UShortOutput
     {
-        private ushort value;
+        public DigitalOutput(uint index, SplusObject owner) : base(index, owner) { }
+    }
 
+    public class AnalogOutput : UShortOutput
+    {
         public AnalogOutput(uint index, SplusObject owner) : base(index, owner) { }
-
-        public ushort Value
-        {
-            get { return value; }
-            set
-            {
-                if (this.value == value) return;
-                this.value = value;
-                Changed(value);
-            }
-        }
     }
 
     public class StringOutput : Output

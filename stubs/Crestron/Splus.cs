@@ -29,7 +29,6 @@ namespace Crestron.Logos.SplusObjects
     public enum CrestronStringEncoding
     {
         eEncodingASCII = 1,
-        eEncodingUTF16 = 2,
     }
 
     public class SplusExecutionContext
@@ -39,9 +38,6 @@ namespace Crestron.Logos.SplusObjects
 
     public class SignalEventArgs : EventArgs
     {
-        public SignalEventArgs(object signal) { Signal = signal; }
-
-        public object Signal { get; private set; }
     }
 
     public class InputChangeHandlerWrapper
@@ -107,7 +103,7 @@ namespace Crestron.Logos.SplusObjects
                 if (level == this.value) return;
                 this.value = level;
                 foreach (var handler in (level == 1 ? OnDigitalPush : OnDigitalRelease).ToArray())
-                    handler.Invoke(new SignalEventArgs(this));
+                    handler.Invoke(new SignalEventArgs());
             }
         }
 

@@ -71,7 +71,7 @@ namespace PanelStandIn
             }
         }
 
-        public static byte Crc(byte[] data, int count)
+        private static byte Crc(byte[] data, int count)
         {
             byte crc = 0xFF;
             for (int i = 0; i < count; i++)

@@ -95,7 +95,11 @@ namespace Tests
             for (int i = 0; i < 30; i++)
                 fx.Push("manager", "VKP_5");
             Assert.True(fx.WaitForDiagnostic(mark, "Queue full, can't add message: Keypad", 0));
-            Thread.Sleep(1000);
+            for (int i = 0; i < 3; i++)
+            {
+                int sent = fx.Mark;
+                Assert.True(fx.WaitForDiagnostic(sent, "Msg Complete", 10000));
+            }
             int lcd = fx.Mark;
             fx.Push("manager", "REQUESTLCDDISPLAY");
             fx.Push("manager", "REQUESTLCDDISPLAY");

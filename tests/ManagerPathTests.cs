@@ -1,7 +1,9 @@
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using syneRio;
 using Xunit;
+using Zenvatix.SimplSharp.TexecomConnect;
 
 namespace Tests
 {
@@ -50,7 +52,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Worker_SendsAnUnansweredCommandThreeTimesThenDropsIt()
+        public void Worker_SendsAnUnansweredCommandThreeTimesThenDropsItAndHeartbeatsGoOn()
         {
             using (var panel = new FakePanel())
             {
@@ -67,8 +69,75 @@ namespace Tests
                     if (frame[4] == 13) sent++;
                 }
                 Assert.True(fx.WaitForDiagnostic(mark, "Command retries exceeded", 5000));
-                byte[] next = panel.ReadFrame(3000);
-                Assert.True(next == null || next[4] != 13);
+                byte[] next = panel.ReadFrame(15000);
+                Assert.NotNull(next);
+                Assert.Equal(2, next[4]);
+            }
+        }
+
+        [Fact]
+        public void Worker_AfterAReconnectStartsWithTheLogonAndSendsOneCommandAtATime()
+        {
+            using (var panel = new FakePanel())
+            {
+                fx.ConnectTo(panel.Port, ProgramFixture.Password);
+                LogOn(panel);
+                Thread.Sleep(500);
+                fx.Push("manager", "REQUESTLCDDISPLAY");
+                Assert.Equal(13, panel.ReadFrame(5000)[4]);
+                fx.ConnectTo(panel.Port, ProgramFixture.Password);
+                LogOn(panel);
+                Thread.Sleep(500);
+                fx.Push("manager", "VKP_1");
+                fx.Push("manager", "VKP_2");
+                byte[] first = panel.ReadFrame(5000);
+                Assert.Equal(1, first[5]);
+                Assert.Null(panel.ReadFrame(1000));
+                panel.Send(FakePanel.Reply(first, 6));
+                Assert.Equal(2, panel.ReadFrame(5000)[5]);
+            }
+        }
+
+        [Fact]
+        public void Dispose_DropsTheConnection()
+        {
+            FieldInfo registered = typeof(StatusDispatcher).GetField("connectManager", BindingFlags.Static | BindingFlags.NonPublic);
+            object program = registered.GetValue(null);
+            registered.SetValue(null, null);
+            try
+            {
+                using (var panel = new FakePanel())
+                {
+                    var manager = new TexecomConnectManager();
+                    ushort status = 0;
+                    manager.ClientStatusChanged = s => status = s;
+                    manager.Initialise("127.0.0.1", (ushort)panel.Port, ProgramFixture.Password, "");
+                    manager.Connect();
+                    LogOn(panel);
+                    manager.Dispose();
+                    Assert.Equal(5, status);
+                }
+            }
+            finally
+            {
+                registered.SetValue(null, program);
+            }
+        }
+
+        [Fact]
+        public void Connect_ACommandPushedBeforeTheLogonDoesNotSkipIt()
+        {
+            using (var panel = new FakePanel())
+            {
+                int mark = fx.ConnectTo(panel.Port, ProgramFixture.Password);
+                panel.Accept();
+                fx.Push("manager", "VKP_1");
+                byte[] key = panel.ReadFrame(5000);
+                panel.Send(FakePanel.Reply(key, 21));
+                byte[] next;
+                do next = panel.ReadFrame(15000); while (next != null && next[4] == key[4]);
+                Assert.Equal(1, next[4]);
+                Assert.False(fx.WaitFor(mark, "manager", "LOGGEDIN", "1", 0));
             }
         }
 

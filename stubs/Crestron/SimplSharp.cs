@@ -16,7 +16,7 @@ namespace Crestron.SimplSharp
         public void Leave() { Monitor.Exit(gate); }
     }
 
-    /// <summary>A bounded queue whose Dequeue blocks until an item is there.</summary>
+    /// <summary>A bounded queue, safe to use from several threads.</summary>
     public class CrestronQueue<T> : IEnumerable<T>
     {
         private readonly Queue<T> items = new Queue<T>();
@@ -32,17 +32,23 @@ namespace Crestron.SimplSharp
             {
                 if (items.Count >= capacity) return false;
                 items.Enqueue(item);
-                Monitor.PulseAll(items);
                 return true;
             }
         }
 
-        public T Dequeue()
+        public void Clear()
+        {
+            lock (items) items.Clear();
+        }
+
+        /// <summary>Takes the first item without waiting; false when the queue is empty.</summary>
+        public bool TryToDequeue(out T item)
         {
             lock (items)
             {
-                while (items.Count == 0) Monitor.Wait(items);
-                return items.Dequeue();
+                bool any = items.Count > 0;
+                item = any ? items.Dequeue() : default(T);
+                return any;
             }
         }
 

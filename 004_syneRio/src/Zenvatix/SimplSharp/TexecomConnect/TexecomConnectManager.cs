@@ -135,7 +135,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         /// <summary>
         /// Only creates the socket and starts the timer; the first heartbeat, 3 s later, starts the
         /// actual connect. The worker loop started here keeps running until the state becomes
-        /// Disconnected.
+        /// Disconnected or a later Connect replaces the socket it was started for.
         /// </summary>
         public void Connect()
         {
@@ -153,7 +153,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                         serverConnectionState = ConnectionState.PendingConnection;
                         timer = new CTimer(this.Heartbeat, null, 3000, 3000);
 
-                        CrestronInvoke.BeginInvoke(this.URouterWillFaddleStuff);
+                        CrestronInvoke.BeginInvoke(this.URouterWillFaddleStuff, socket);
                     }
                     catch (Exception e)
                     {
@@ -192,6 +192,11 @@ namespace Zenvatix.SimplSharp.TexecomConnect
 
                     socket.DisconnectFromServer();
                     serverConnectionState = ConnectionState.Disconnected;
+                    // Commands queued or in flight go with the connection, so the next one starts
+                    // with its logon.
+                    msgToSend.Clear();
+                    if (currentMessage != null)
+                        currentMessage.IsRetained = true;
                     socket.Dispose();
                     socket = null;
                     printDiag("Disconnected");
@@ -445,10 +450,12 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         {
             if (licenceHandler.IsEnabled())
             {
-                if (waitForResponse)
+                if (waitForResponse && this.TexecomConnectedToTCPAndReadyForActions())
                 {
                     // While waiting, heartbeats are ignored until Receive sets the state back to
-                    // Idle.
+                    // Idle, or the worker loop gives up on the command. Only a logged-on
+                    // connection waits, so a command sent while connecting or logging on leaves
+                    // that state to go on.
                     serverConnectionState = ConnectionState.WaitingOnResponse;
                 }
 
@@ -1049,37 +1056,45 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         }
 
         /// <summary>
-        /// Worker loop: each pass either sends the next command once the previous one is complete,
-        /// resends after 10 ticks without a response, or counts one tick. It then sleeps the
-        /// interval.
+        /// Worker loop for the socket given as state: each pass either sends the next command once
+        /// the previous one is complete, resends after 10 ticks without a response, or counts one
+        /// tick. It then sleeps the interval.
         /// </summary>
         private void URouterWillFaddleStuff(Object state)
         {
             this.printDiag("Starting Texecom Queue Handler ");
             var localCommandIdle = this.QueueIntervalMs;
 
-            while (this.serverConnectionState != ConnectionState.Disconnected)
+            while (this.serverConnectionState != ConnectionState.Disconnected && state == this.socket)
             {
+                // Only one command is in flight; the next is dequeued only after the current one
+                // completes or runs out of retries. The dequeue holds the queue lock against
+                // addTexecomMessageToQueue and does not block, so an empty queue still lets the
+                // loop see a Disconnect.
+                QueuedCommand msg = null;
                 try
                 {
                     queueCriticalSection.Enter();
+                    if (this.currentMessage == null || (this.currentMessage.IsRetained))
+                        msgToSend.TryToDequeue(out msg);
                 }
                 finally
                 {
                     queueCriticalSection.Leave();
                 }
-                // Only one command is in flight; the next is dequeued only after the current one
-                // completes or runs out of retries.
                 if (this.currentMessage == null || (this.currentMessage.IsRetained))
                 {
-                    var msg = msgToSend.Dequeue();
-                    printDiag(String.Format("Dequeuing message: {0} - Seq No - {1} ", msg.Kind, msg.Header));
-                    this.sendMessage(msg.Payload, msg.IsOmitted);
-                    this.currentMessage = msg;
-                    // Sequence counts transmissions of this command: 1 after the first send.
-                    // Resends happen while it is below 3, so a command that starts at 0 is sent at
-                    // most three times.
-                    this.currentMessage.Sequence += 1;
+                    if (msg != null)
+                    {
+                        printDiag(String.Format("Dequeuing message: {0} - Seq No - {1} ", msg.Kind, msg.Header));
+                        // Stored before sending, so a fast reply is matched against this command.
+                        this.currentMessage = msg;
+                        this.sendMessage(msg.Payload, msg.IsOmitted);
+                        // Sequence counts transmissions of this command: 1 after the first send.
+                        // Resends happen while it is below 3, so a command that starts at 0 is sent
+                        // at most three times.
+                        this.currentMessage.Sequence += 1;
+                    }
                 }
                 else if (this.ResponseWaitTicks >= 10)
                 {
@@ -1095,8 +1110,10 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                         this.printDiag(String.Format("Command retries exceeded"));
                         ErrorLog.Notice("retries exceeded for command {0}", this.currentMessage.Kind);
                         // Marked complete so the loop moves on; the command is dropped without
-                        // further notice to the caller.
+                        // further notice to the caller, and heartbeats stop waiting on it.
                         this.currentMessage.IsRetained = true;
+                        if (this.serverConnectionState == ConnectionState.WaitingOnResponse)
+                            this.serverConnectionState = ConnectionState.Idle;
                     }
                 }
                 else
@@ -1108,10 +1125,12 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         }
 
         /// <summary>
-        /// Releases only the licence monitor. The socket and timer are released by Disconnect.
+        /// Disconnects, which releases the socket and timer and stops the worker loop, then releases
+        /// the licence monitor.
         /// </summary>
         public void Dispose()
         {
+            Disconnect();
             if(licenceHandler!=null)
             {
                 licenceHandler.Dispose();

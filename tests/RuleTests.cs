@@ -156,14 +156,14 @@ namespace Tests
         public void Dispatcher_EachAreaStateSetsItsOneFlag()
         {
             PanelStatusArgs seen = null;
-            StatusDispatcher.PanelStatusHandler handler = (sender, args) => { if (args.ZoneId() == 99) seen = args; };
+            StatusDispatcher.PanelStatusHandler handler = (sender, args) => { if (args.AreaId() == 99) seen = args; };
             StatusDispatcher.AddPanelHandler(handler);
             try
             {
                 // In the order of the area module's outputs, which TexecomArea reads from these flags.
                 Func<PanelStatusArgs, bool>[] flags =
                 {
-                    a => a.IsSecure(), a => a.IsActive(), a => a.IsTampered(), a => a.IsShort(), a => a.IsZoneInFault(), a => a.IsFailedTest(),
+                    a => a.IsDisarmed(), a => a.IsInExit(), a => a.IsInEntry(), a => a.IsArmed(), a => a.IsPartArmed(), a => a.IsInAlarm(),
                 };
                 for (int state = 0; state < flags.Length; state++)
                 {
@@ -205,10 +205,10 @@ namespace Tests
             var calls = new List<ushort>();
             var area = new TexecomArea { AreaArmed = calls.Add };
             area.Initialise(1);
-            StatusDispatcher.RaisePanelStatus(1, TexecomProtocol.AreaState.ArmedPart3);
-            StatusDispatcher.RaisePanelStatus(1, TexecomProtocol.AreaState.ArmedPart3);
-            StatusDispatcher.RaisePanelStatus(2, TexecomProtocol.AreaState.Ok);
-            StatusDispatcher.RaisePanelStatus(1, TexecomProtocol.AreaState.Ok);
+            StatusDispatcher.RaisePanelStatus(1, TexecomProtocol.AreaState.Armed);
+            StatusDispatcher.RaisePanelStatus(1, TexecomProtocol.AreaState.Armed);
+            StatusDispatcher.RaisePanelStatus(2, TexecomProtocol.AreaState.Disarmed);
+            StatusDispatcher.RaisePanelStatus(1, TexecomProtocol.AreaState.Disarmed);
             Assert.Equal(new ushort[] { 1, 0 }, calls);
         }
     }

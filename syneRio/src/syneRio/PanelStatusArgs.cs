@@ -5,18 +5,18 @@ using System;
 namespace syneRio
 {
   /// <summary>
-  /// Filled by RaisePanelStatus for an area. ZoneId holds the area number, and each bool matches
+  /// Filled by RaisePanelStatus for an area. AreaId holds the area number, and each bool matches
   /// one AreaState value.
   /// </summary>
   internal sealed class PanelStatusArgs : EventArgs
   {
-    private int zoneId;
-    private bool isSecure;
-    private bool isActive;
-    private bool isTampered;
-    private bool isShort;
-    private bool isZoneInFault;
-    private bool isFailedTest;
+    private int areaId;
+    private bool isDisarmed;
+    private bool isInExit;
+    private bool isInEntry;
+    private bool isArmed;
+    private bool isPartArmed;
+    private bool isInAlarm;
 
     /// <summary>
     /// Unset flags stay false.
@@ -25,74 +25,74 @@ namespace syneRio
     {
     }
 
-    public int ZoneId()
+    public int AreaId()
     {
-      return this.zoneId;
+      return this.areaId;
     }
 
-    public void ZoneId(int A)
+    public void AreaId(int value)
     {
-      this.zoneId = A;
+      this.areaId = value;
     }
 
-    public bool IsSecure()
+    public bool IsDisarmed()
     {
-      return this.isSecure;
+      return this.isDisarmed;
     }
 
-    public void IsSecure(bool A)
+    public void IsDisarmed(bool value)
     {
-      this.isSecure = A;
+      this.isDisarmed = value;
     }
 
-    public bool IsActive()
+    public bool IsInExit()
     {
-      return this.isActive;
+      return this.isInExit;
     }
 
-    public void IsActive(bool A)
+    public void IsInExit(bool value)
     {
-      this.isActive = A;
+      this.isInExit = value;
     }
 
-    public bool IsTampered()
+    public bool IsInEntry()
     {
-      return this.isTampered;
+      return this.isInEntry;
     }
 
-    public void IsTampered(bool A)
+    public void IsInEntry(bool value)
     {
-      this.isTampered = A;
+      this.isInEntry = value;
     }
 
-    public bool IsShort()
+    public bool IsArmed()
     {
-      return this.isShort;
+      return this.isArmed;
     }
 
-    public void IsShort(bool A)
+    public void IsArmed(bool value)
     {
-      this.isShort = A;
+      this.isArmed = value;
     }
 
-    public bool IsZoneInFault()
+    public bool IsPartArmed()
     {
-      return this.isZoneInFault;
+      return this.isPartArmed;
     }
 
-    public void IsZoneInFault(bool A)
+    public void IsPartArmed(bool value)
     {
-      this.isZoneInFault = A;
+      this.isPartArmed = value;
     }
 
-    public bool IsFailedTest()
+    public bool IsInAlarm()
     {
-      return this.isFailedTest;
+      return this.isInAlarm;
     }
 
-    public void IsFailedTest(bool A)
+    public void IsInAlarm(bool value)
     {
-      this.isFailedTest = A;
+      this.isInAlarm = value;
     }
   }
 }

@@ -34,9 +34,9 @@ namespace syneRio
       return this.zoneId;
     }
 
-    public void ZoneId(int A)
+    public void ZoneId(int value)
     {
-      this.zoneId = A;
+      this.zoneId = value;
     }
 
     public bool IsSecure()
@@ -44,9 +44,9 @@ namespace syneRio
       return this.isSecure;
     }
 
-    public void IsSecure(bool A)
+    public void IsSecure(bool value)
     {
-      this.isSecure = A;
+      this.isSecure = value;
     }
 
     public bool IsActive()
@@ -54,9 +54,9 @@ namespace syneRio
       return this.isActive;
     }
 
-    public void IsActive(bool A)
+    public void IsActive(bool value)
     {
-      this.isActive = A;
+      this.isActive = value;
     }
 
     public bool IsTampered()
@@ -64,9 +64,9 @@ namespace syneRio
       return this.isTampered;
     }
 
-    public void IsTampered(bool A)
+    public void IsTampered(bool value)
     {
-      this.isTampered = A;
+      this.isTampered = value;
     }
 
     public bool IsShort()
@@ -74,9 +74,9 @@ namespace syneRio
       return this.isShort;
     }
 
-    public void IsShort(bool A)
+    public void IsShort(bool value)
     {
-      this.isShort = A;
+      this.isShort = value;
     }
 
     public bool IsZoneInFault()
@@ -84,9 +84,9 @@ namespace syneRio
       return this.isZoneInFault;
     }
 
-    public void IsZoneInFault(bool A)
+    public void IsZoneInFault(bool value)
     {
-      this.isZoneInFault = A;
+      this.isZoneInFault = value;
     }
 
     public bool IsFailedTest()
@@ -94,9 +94,9 @@ namespace syneRio
       return this.isFailedTest;
     }
 
-    public void IsFailedTest(bool A)
+    public void IsFailedTest(bool value)
     {
-      this.isFailedTest = A;
+      this.isFailedTest = value;
     }
 
     public bool IsAlarmed()
@@ -104,9 +104,9 @@ namespace syneRio
       return this.isAlarmed;
     }
 
-    public void IsAlarmed(bool A)
+    public void IsAlarmed(bool value)
     {
-      this.isAlarmed = A;
+      this.isAlarmed = value;
     }
 
     public bool IsManualBypassed()
@@ -114,9 +114,9 @@ namespace syneRio
       return this.isManualBypassed;
     }
 
-    public void IsManualBypassed(bool A)
+    public void IsManualBypassed(bool value)
     {
-      this.isManualBypassed = A;
+      this.isManualBypassed = value;
     }
 
     public bool IsAutoBypassed()
@@ -124,9 +124,9 @@ namespace syneRio
       return this.isAutoBypassed;
     }
 
-    public void IsAutoBypassed(bool A)
+    public void IsAutoBypassed(bool value)
     {
-      this.isAutoBypassed = A;
+      this.isAutoBypassed = value;
     }
 
     public bool IsZoneMasked()
@@ -134,9 +134,9 @@ namespace syneRio
       return this.isZoneMasked;
     }
 
-    public void IsZoneMasked(bool A)
+    public void IsZoneMasked(bool value)
     {
-      this.isZoneMasked = A;
+      this.isZoneMasked = value;
     }
   }
 }

@@ -81,7 +81,7 @@ namespace syneRio
     }
 
     /// <summary>
-    /// Each flag is true for exactly one AreaState value. The area number is carried in ZoneId.
+    /// Each flag is true for exactly one AreaState value. The area number is carried in AreaId.
     /// </summary>
     public static void RaisePanelStatus(int area, TexecomProtocol.AreaState state)
     {
@@ -89,13 +89,13 @@ namespace syneRio
       if (armStateResponse == null)
         return;
       PanelStatusArgs args = new PanelStatusArgs();
-      args.ZoneId(area);
-      args.IsSecure(state == TexecomProtocol.AreaState.Ok);
-      args.IsShort(state == TexecomProtocol.AreaState.ArmedPart3);
-      args.IsTampered(state == TexecomProtocol.AreaState.ArmedPart2);
-      args.IsActive(state == TexecomProtocol.AreaState.ArmedPart1);
-      args.IsFailedTest(state == TexecomProtocol.AreaState.Disarmed);
-      args.IsZoneInFault(state == TexecomProtocol.AreaState.Alarm);
+      args.AreaId(area);
+      args.IsDisarmed(state == TexecomProtocol.AreaState.Disarmed);
+      args.IsArmed(state == TexecomProtocol.AreaState.Armed);
+      args.IsInEntry(state == TexecomProtocol.AreaState.InEntry);
+      args.IsInExit(state == TexecomProtocol.AreaState.InExit);
+      args.IsInAlarm(state == TexecomProtocol.AreaState.InAlarm);
+      args.IsPartArmed(state == TexecomProtocol.AreaState.PartArmed);
       armStateResponse((object) null, args);
     }
 

@@ -24,12 +24,12 @@ namespace syneRio
     /// </summary>
     internal enum AreaState
     {
-      Ok = 0,
-      ArmedPart1 = 1,
-      ArmedPart2 = 2,
-      ArmedPart3 = 3,
-      Alarm = 4,
-      Disarmed = 5,
+      Disarmed = 0,
+      InExit = 1,
+      InEntry = 2,
+      Armed = 3,
+      PartArmed = 4,
+      InAlarm = 5,
     }
   }
 }

@@ -33,23 +33,23 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         {
             // Only status reports whose number matches this area are handled; all others are
             // ignored.
-            if (eventArgs.ZoneId() == Area)
+            if (eventArgs.AreaId() == Area)
             {
                 // Each callback compares the stored value with the new one, so the fields must be
                 // overwritten only after these calls. All flags start false, so the first report
                 // signals only the flags that are on.
-                OnEventWithDelegate(Disarmed, disarmed, eventArgs.IsSecure());
-                OnEventWithDelegate(AreaInExit, areaExit, eventArgs.IsActive());
-                OnEventWithDelegate(AreaInEntry, areaEntry, eventArgs.IsTampered());
-                OnEventWithDelegate(AreaArmed, armed, eventArgs.IsShort());
-                OnEventWithDelegate(AreaPartArmed, partArmed, eventArgs.IsZoneInFault());
-                OnEventWithDelegate(AreaInAlarm, inAlarm, eventArgs.IsFailedTest());
-                disarmed = eventArgs.IsSecure();
-                areaExit = eventArgs.IsActive();
-                areaEntry = eventArgs.IsTampered();
-                armed = eventArgs.IsShort();
-                partArmed = eventArgs.IsZoneInFault();
-                inAlarm = eventArgs.IsFailedTest();
+                OnEventWithDelegate(Disarmed, disarmed, eventArgs.IsDisarmed());
+                OnEventWithDelegate(AreaInExit, areaExit, eventArgs.IsInExit());
+                OnEventWithDelegate(AreaInEntry, areaEntry, eventArgs.IsInEntry());
+                OnEventWithDelegate(AreaArmed, armed, eventArgs.IsArmed());
+                OnEventWithDelegate(AreaPartArmed, partArmed, eventArgs.IsPartArmed());
+                OnEventWithDelegate(AreaInAlarm, inAlarm, eventArgs.IsInAlarm());
+                disarmed = eventArgs.IsDisarmed();
+                areaExit = eventArgs.IsInExit();
+                areaEntry = eventArgs.IsInEntry();
+                armed = eventArgs.IsArmed();
+                partArmed = eventArgs.IsPartArmed();
+                inAlarm = eventArgs.IsInAlarm();
             }
         }
         /// <summary>

@@ -39,7 +39,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         /// Guards socket creation and teardown in Connect and Disconnect, so a second Connect while
         /// a socket exists does nothing.
         /// </summary>
-        private readonly CCriticalSection sCritical = new CCriticalSection();
+        private readonly CCriticalSection socketCriticalSection = new CCriticalSection();
         /// <summary>
         /// Holds at most 20 commands; further commands are dropped with a diagnostic rather than
         /// blocking the caller.
@@ -141,7 +141,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         {
             try
             {
-                sCritical.Enter();
+                socketCriticalSection.Enter();
 
                 if (socket == null)
                 {
@@ -153,7 +153,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                         serverConnectionState = ConnectionState.PendingConnection;
                         timer = new CTimer(this.Heartbeat, null, 3000, 3000);
 
-                        CrestronInvoke.BeginInvoke(this.URouterWillFaddleStuff, socket);
+                        CrestronInvoke.BeginInvoke(this.ProcessQueue, socket);
                     }
                     catch (Exception e)
                     {
@@ -167,7 +167,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             }
             finally
             {
-                sCritical.Leave();
+                socketCriticalSection.Leave();
             }
         }
 
@@ -179,7 +179,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         {
             try
             {
-                sCritical.Enter();
+                socketCriticalSection.Enter();
 
                 if (socket != null)
                 {
@@ -196,7 +196,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     // with its logon.
                     msgToSend.Clear();
                     if (currentMessage != null)
-                        currentMessage.IsRetained = true;
+                        currentMessage.IsComplete = true;
                     socket.Dispose();
                     socket = null;
                     printDiag("Disconnected");
@@ -208,7 +208,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             }
             finally
             {
-                sCritical.Leave();
+                socketCriticalSection.Leave();
             }
         }
 
@@ -285,13 +285,12 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         this.printDiag("Attempting log in...");
                         var message = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildLogOn(this.serverUDL));
-                        var messageWireFormat = new RawPayload { Bytes = message };
                         // The login is not flagged to wait for a response, so the state stays
-                        // ConnectedPreAuth and the next heartbeat can try again. Sequence starts
+                        // ConnectedPreAuth and the next heartbeat can try again. SendCount starts
                         // at the attempt number, so later attempts get fewer resends from the
-                        // worker loop; for example, attempt 3 is sent with Sequence 4 and is never
+                        // worker loop; for example, attempt 3 is sent with SendCount 4 and is never
                         // resent.
-                        var loginMessage = new QueuedCommand { Kind = CommandKind.Login, Header = this.stateSeqNo, IsOmitted = false, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = this.packetRetrys };
+                        var loginMessage = new QueuedCommand { Kind = CommandKind.Login, SequenceNumber = this.stateSeqNo, WaitForResponse = false, Payload = message, IsComplete = false, SendCount = this.packetRetrys };
                         this.addTexecomMessageToQueue(loginMessage);
                     }
                     else
@@ -319,8 +318,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         this.printDiag("Heartbeat while idle - Keepalive");
                         byte[] dateCommand = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildGetDateTime());
-                        var messageWireFormat = new RawPayload { Bytes = dateCommand };
-                        var dateMessage = new QueuedCommand { Kind = CommandKind.DateMsg, Header = this.stateSeqNo, IsOmitted = true, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = packetRetrys };
+                        var dateMessage = new QueuedCommand { Kind = CommandKind.DateMsg, SequenceNumber = this.stateSeqNo, WaitForResponse = true, Payload = dateCommand, IsComplete = false, SendCount = packetRetrys };
                         this.addTexecomMessageToQueue(dateMessage);
                     }
                     break;
@@ -331,7 +329,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                 // a reset, so the logon sequence restarts.
                 case ConnectionState.ModemResetting:
                     this.printDiag("Texecom should have reset - going back to logon");
-                    this.switchState();
+                    this.resetPreAuthState();
                     break;
                 default:
                     this.printDiag(string.Format("Error: Unhandled connection state {0}", this.serverConnectionState));
@@ -353,7 +351,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             if (client.ClientStatus == SocketStatus.SOCKET_STATUS_CONNECTED)
             {
                 printDiag("Socket Connected - Starting Async Receiver");
-                this.switchState();
+                this.resetPreAuthState();
                 this.socket.ReceiveDataAsync(this.Receive);
             }
             else
@@ -368,7 +366,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         /// Returns to pre-login state: buffered bytes are dropped, sequence numbers restart at 0,
         /// and zone state will be requested again after the next logon.
         /// </summary>
-        private void switchState()
+        private void resetPreAuthState()
         {
             this.printDiag("Resetting pre-Auth connection state");
             serverConnectionState = ConnectionState.ConnectedPreAuth;
@@ -535,16 +533,16 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                                         // Only a valid payload with the sequence number of the
                                         // command in flight completes it. Otherwise the worker
                                         // loop resends it after its wait times out.
-                                        if (messageValid && (foundSeqNumber == this.currentMessage.Header))
+                                        if (messageValid && (foundSeqNumber == this.currentMessage.SequenceNumber))
                                         {
-                                            this.currentMessage.IsRetained = true;
+                                            this.currentMessage.IsComplete = true;
                                             this.ResponseWaitTicks = 0;
-                                            printDiag(String.Format("Msg Complete - SeQNo - {0}", this.currentMessage.Header));
+                                            printDiag(String.Format("Msg Complete - SeQNo - {0}", this.currentMessage.SequenceNumber));
                                             this.QueueIntervalMs = 250;
                                         }
                                         else
                                         {
-                                            if (foundSeqNumber != this.currentMessage.Header)
+                                            if (foundSeqNumber != this.currentMessage.SequenceNumber)
                                             {
                                                 this.printDiag("Sequence number mismatch");
                                             }
@@ -660,7 +658,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             {
                 case TexecomProtocol.CommandCode.LogOn:
                     // if this is the login message correctly formatted start polling and setup zone state
-                    if (TexecomProtocol.IsAckOmitZone(buffer))
+                    if (TexecomProtocol.IsAckLogOn(buffer))
                     {
                         // The poll period is chosen here because logon is the first point the
                         // connection is usable: 1.5 s with display updates, 10 s without.
@@ -683,8 +681,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                         // send a command to subscribe to event messages from the panel
                         this.printDiag("Logon successful");
                         byte[] subscribeCommand = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildSetEventMessages(TexecomProtocol.EventSubscription.All));
-                        var messageWireFormat = new RawPayload { Bytes = subscribeCommand };
-                        var texecomEventSubscribeMessage = new QueuedCommand { Kind = CommandKind.Subscribe, Header = this.stateSeqNo, Payload = messageWireFormat.Bytes, IsOmitted = true, IsRetained = false, Sequence = 0 };
+                        var texecomEventSubscribeMessage = new QueuedCommand { Kind = CommandKind.Subscribe, SequenceNumber = this.stateSeqNo, Payload = subscribeCommand, WaitForResponse = true, IsComplete = false, SendCount = 0 };
                         this.addTexecomMessageToQueue(texecomEventSubscribeMessage);
                         result = true;
                     }
@@ -758,7 +755,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     break;
 
                 case TexecomProtocol.CommandCode.ArmAreas:
-                    if (!TexecomProtocol.IsAckResetAreas(buffer))
+                    if (!TexecomProtocol.IsAckArmAreas(buffer))
                     {
                         this.printDiag("Arm Area Command failed");
                         ErrorLog.Error("Arm area command failed to be implemented");
@@ -767,10 +764,10 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         result = true;
                     }
-                    this.printDiag(TexecomProtocol.IsAckResetAreas(buffer).ToString());
+                    this.printDiag(TexecomProtocol.IsAckArmAreas(buffer).ToString());
                     break;
                 case TexecomProtocol.CommandCode.DisarmAreas:
-                    if (!TexecomProtocol.IsAckSendKeyPress(buffer))
+                    if (!TexecomProtocol.IsAckDisarmAreas(buffer))
                     {
                         this.printDiag("Disarm Area Command failed");
                         ErrorLog.Error("Disarm area command failed to be implemented");
@@ -779,10 +776,10 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         result = true;
                     }
-                    this.printDiag(TexecomProtocol.IsAckResetAreas(buffer).ToString());
+                    this.printDiag(TexecomProtocol.IsAckDisarmAreas(buffer).ToString());
                     break;
                 case TexecomProtocol.CommandCode.ResetAreas:
-                    if (!TexecomProtocol.IsAckSetEventMessages(buffer))
+                    if (!TexecomProtocol.IsAckResetAreas(buffer))
                     {
                         this.printDiag("Reset Area Command failed");
                         ErrorLog.Error("Reset area command failed to be implemented");
@@ -794,7 +791,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     this.printDiag(TexecomProtocol.IsAckResetAreas(buffer).ToString());
                     break;
                 case TexecomProtocol.CommandCode.OmitZone:
-                    if (!TexecomProtocol.IsAckDisarmAreas(buffer))
+                    if (!TexecomProtocol.IsAckOmitZone(buffer))
                     {
                         this.printDiag("Omit Zone Command failed");
                         ErrorLog.Error("Omit Zone command failed to be implemented");
@@ -803,7 +800,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         result = true;
                     }
-                    this.printDiag(TexecomProtocol.IsAckDisarmAreas(buffer).ToString());
+                    this.printDiag(TexecomProtocol.IsAckOmitZone(buffer).ToString());
                     break;
                 case TexecomProtocol.CommandCode.UnomitZone:
                     if (!TexecomProtocol.IsAckUnomitZone(buffer))
@@ -818,7 +815,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     this.printDiag(TexecomProtocol.IsAckUnomitZone(buffer).ToString());
                     break;
                 case TexecomProtocol.CommandCode.SendKeyPress:
-                    if (!TexecomProtocol.IsAckArmAreas(buffer))
+                    if (!TexecomProtocol.IsAckSendKeyPress(buffer))
                     {
                         this.printDiag("Key press Command failed");
                         ErrorLog.Error("Key press Command failed to be implemented");
@@ -827,10 +824,10 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         result = true;
                     }
-                    this.printDiag(TexecomProtocol.IsAckArmAreas(buffer).ToString());
+                    this.printDiag(TexecomProtocol.IsAckSendKeyPress(buffer).ToString());
                     break;
                 case TexecomProtocol.CommandCode.SetEventMessages:
-                    if (!TexecomProtocol.IsAckLogOn(buffer))
+                    if (!TexecomProtocol.IsAckSetEventMessages(buffer))
                     {
                         this.printDiag("Set Event Command failed");
                         ErrorLog.Error("Set Event command failed to be implemented");
@@ -839,7 +836,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         result = true;
                     }
-                    this.printDiag(TexecomProtocol.IsAckLogOn(buffer).ToString());
+                    this.printDiag(TexecomProtocol.IsAckSetEventMessages(buffer).ToString());
                     break;
             }
 
@@ -911,8 +908,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         {
             // build the request and shove in our queue
             byte[] lcdDisplayRequest = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildGetLcdDisplay());
-            var messageWireFormat = new RawPayload { Bytes = lcdDisplayRequest };
-            var lcdMessage = new QueuedCommand { Kind = CommandKind.LcdStatusReq, Header = this.stateSeqNo, IsOmitted = true, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = 0 };
+            var lcdMessage = new QueuedCommand { Kind = CommandKind.LcdStatusReq, SequenceNumber = this.stateSeqNo, WaitForResponse = true, Payload = lcdDisplayRequest, IsComplete = false, SendCount = 0 };
             this.addTexecomMessageToQueue(lcdMessage);
         }
 
@@ -941,24 +937,21 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     throw new ArgumentException("The Area command option is invalid");
             }
 
-            var messageWireFormat = new RawPayload { Bytes = areaCommand };
-            var areaMessage = new QueuedCommand { Kind = CommandKind.AreaCommand, Header = this.stateSeqNo, AreaCommand = operation, AreaId = areaNumber, IsOmitted = true, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = 0 };
+            var areaMessage = new QueuedCommand { Kind = CommandKind.AreaCommand, SequenceNumber = this.stateSeqNo, AreaCommand = operation, AreaId = areaNumber, WaitForResponse = true, Payload = areaCommand, IsComplete = false, SendCount = 0 };
             this.addTexecomMessageToQueue(areaMessage);
         }
 
         public void OmitZone(int zone)
         {
             byte[] zoneOmitCommand = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildOmitZone(zone));
-            var messageWireFormat = new RawPayload { Bytes = zoneOmitCommand };
-            var zoneOmitMessage = new QueuedCommand { Kind = CommandKind.OmitZone, Header = this.stateSeqNo, ZoneId = zone, IsOmitted = true, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = 0 };
+            var zoneOmitMessage = new QueuedCommand { Kind = CommandKind.OmitZone, SequenceNumber = this.stateSeqNo, ZoneId = zone, WaitForResponse = true, Payload = zoneOmitCommand, IsComplete = false, SendCount = 0 };
             this.addTexecomMessageToQueue(zoneOmitMessage);
         }
 
         public void UnomitZone(int zone)
         {
             byte[] zoneOmitCommand = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildUnomitZone(zone));
-            var messageWireFormat = new RawPayload { Bytes = zoneOmitCommand };
-            var zoneOmitMessage = new QueuedCommand { Kind = CommandKind.UnomitZone, Header = this.stateSeqNo, ZoneId = zone, IsOmitted = true, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = 0 };
+            var zoneOmitMessage = new QueuedCommand { Kind = CommandKind.UnomitZone, SequenceNumber = this.stateSeqNo, ZoneId = zone, WaitForResponse = true, Payload = zoneOmitCommand, IsComplete = false, SendCount = 0 };
             this.addTexecomMessageToQueue(zoneOmitMessage);
         }
 
@@ -972,8 +965,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
 
                 // build the request and shove in our queue
                 byte[] zoneStatusCommand = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildGetZoneState(this.zoneStatusReqStart, numberOfZones));
-                var messageWireFormat = new RawPayload { Bytes = zoneStatusCommand };
-                var zoneStatusMessage = new QueuedCommand { Kind = CommandKind.ZoneStatusReq, Header = this.stateSeqNo, IsOmitted = true, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = 0 };
+                var zoneStatusMessage = new QueuedCommand { Kind = CommandKind.ZoneStatusReq, SequenceNumber = this.stateSeqNo, WaitForResponse = true, Payload = zoneStatusCommand, IsComplete = false, SendCount = 0 };
                 this.addTexecomMessageToQueue(zoneStatusMessage);
 
                 if (this.debugEnabled)
@@ -1008,8 +1000,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         internal void SendKeyPress(TexecomKeyPress keyPress)
         {
             byte[] keyPressCommand = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildKeyPress(keyPress));
-            var messageWireFormat = new RawPayload { Bytes = keyPressCommand };
-            var keyPressMessage = new QueuedCommand { Kind = CommandKind.Keypad, IsOmitted = true, Header = this.stateSeqNo, Payload = messageWireFormat.Bytes, IsRetained = false, Sequence = 0 };
+            var keyPressMessage = new QueuedCommand { Kind = CommandKind.Keypad, WaitForResponse = true, SequenceNumber = this.stateSeqNo, Payload = keyPressCommand, IsComplete = false, SendCount = 0 };
             this.addTexecomMessageToQueue(keyPressMessage);
         }
 
@@ -1039,11 +1030,11 @@ namespace Zenvatix.SimplSharp.TexecomConnect
 
                 if (msgToSend.IsFull)
                 {
-                    printDiag(String.Format("Queue full, can't add message: {0} - SeQ No - {1}", message.Kind, message.Header));
+                    printDiag(String.Format("Queue full, can't add message: {0} - SeQ No - {1}", message.Kind, message.SequenceNumber));
                 }
                 else
                 {
-                    printDiag(String.Format("Enqueuing message: {0} - SeQ No - {1}", message.Kind, message.Header));
+                    printDiag(String.Format("Enqueuing message: {0} - SeQ No - {1}", message.Kind, message.SequenceNumber));
                     msgToSend.Enqueue(message);
                     // For example, 255 + 1 = 256, masked to 0.
                     this.stateSeqNo = (byte)((this.stateSeqNo + 1) & 0xFF);
@@ -1060,10 +1051,10 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         /// the previous one is complete, resends after 10 ticks without a response, or counts one
         /// tick. It then sleeps the interval.
         /// </summary>
-        private void URouterWillFaddleStuff(Object state)
+        private void ProcessQueue(Object state)
         {
             this.printDiag("Starting Texecom Queue Handler ");
-            var localCommandIdle = this.QueueIntervalMs;
+            var intervalMs = this.QueueIntervalMs;
 
             while (this.serverConnectionState != ConnectionState.Disconnected && state == this.socket)
             {
@@ -1075,35 +1066,35 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                 try
                 {
                     queueCriticalSection.Enter();
-                    if (this.currentMessage == null || (this.currentMessage.IsRetained))
+                    if (this.currentMessage == null || (this.currentMessage.IsComplete))
                         msgToSend.TryToDequeue(out msg);
                 }
                 finally
                 {
                     queueCriticalSection.Leave();
                 }
-                if (this.currentMessage == null || (this.currentMessage.IsRetained))
+                if (this.currentMessage == null || (this.currentMessage.IsComplete))
                 {
                     if (msg != null)
                     {
-                        printDiag(String.Format("Dequeuing message: {0} - Seq No - {1} ", msg.Kind, msg.Header));
+                        printDiag(String.Format("Dequeuing message: {0} - Seq No - {1} ", msg.Kind, msg.SequenceNumber));
                         // Stored before sending, so a fast reply is matched against this command.
                         this.currentMessage = msg;
-                        this.sendMessage(msg.Payload, msg.IsOmitted);
-                        // Sequence counts transmissions of this command: 1 after the first send.
+                        this.sendMessage(msg.Payload, msg.WaitForResponse);
+                        // SendCount counts transmissions of this command: 1 after the first send.
                         // Resends happen while it is below 3, so a command that starts at 0 is sent
                         // at most three times.
-                        this.currentMessage.Sequence += 1;
+                        this.currentMessage.SendCount += 1;
                     }
                 }
                 else if (this.ResponseWaitTicks >= 10)
                 {
                     this.ResponseWaitTicks = 0;
-                    if (this.currentMessage.Sequence < 3)
+                    if (this.currentMessage.SendCount < 3)
                     {
-                        this.printDiag(String.Format("retrying message: {0} - retries - {1}", this.currentMessage.Kind, this.currentMessage.Sequence));
-                        this.sendMessage(this.currentMessage.Payload, this.currentMessage.IsOmitted);
-                        this.currentMessage.Sequence += 1;
+                        this.printDiag(String.Format("retrying message: {0} - retries - {1}", this.currentMessage.Kind, this.currentMessage.SendCount));
+                        this.sendMessage(this.currentMessage.Payload, this.currentMessage.WaitForResponse);
+                        this.currentMessage.SendCount += 1;
                     }
                     else
                     {
@@ -1111,7 +1102,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                         ErrorLog.Notice("retries exceeded for command {0}", this.currentMessage.Kind);
                         // Marked complete so the loop moves on; the command is dropped without
                         // further notice to the caller, and heartbeats stop waiting on it.
-                        this.currentMessage.IsRetained = true;
+                        this.currentMessage.IsComplete = true;
                         if (this.serverConnectionState == ConnectionState.WaitingOnResponse)
                             this.serverConnectionState = ConnectionState.Idle;
                     }
@@ -1120,7 +1111,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                 {
                     this.ResponseWaitTicks++;
                 }
-                CrestronEnvironment.Sleep(localCommandIdle);
+                CrestronEnvironment.Sleep(intervalMs);
             }
         }
 

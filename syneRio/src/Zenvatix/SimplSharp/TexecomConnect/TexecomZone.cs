@@ -189,10 +189,10 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             }
         }
 
-        private void CheckStateChange(ZoneInfoDelegate o, bool oldState, bool newState)
+        private void CheckStateChange(ZoneInfoDelegate callback, bool oldState, bool newState)
         {
             // A missing callback is skipped silently.
-            if (o == null)
+            if (callback == null)
             {
                 return;
             }
@@ -200,7 +200,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             if (oldState != newState)
             {
                 // Maps to 1 for set and 0 for cleared, matching the ushort the delegate takes.
-                o(newState ? (ushort)1 : (ushort)0);
+                callback(newState ? (ushort)1 : (ushort)0);
             }
         }
 

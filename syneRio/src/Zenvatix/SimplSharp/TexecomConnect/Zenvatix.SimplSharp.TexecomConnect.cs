@@ -80,12 +80,12 @@ namespace syneRio
   /// </summary>
   internal sealed class QueuedCommand
   {
-    public bool IsRetained;
+    public bool IsComplete;
     public byte[] Payload;
-    public byte Header;
+    public byte SequenceNumber;
     public CommandKind Kind;
-    public int Sequence;
-    public bool IsOmitted;
+    public int SendCount;
+    public bool WaitForResponse;
     public int ZoneId;
     public int AreaId;
     public TexecomAreaCommand AreaCommand;
@@ -584,15 +584,6 @@ namespace syneRio
       for (int index = offset; index < offset + count; ++index)
         CrestronConsole.Print("[{0:x02}] ", new object[1]{ (object) data[index] });
       CrestronConsole.PrintLine("");
-    }
-  }
-
-  internal sealed class RawPayload
-  {
-    public byte[] Bytes;
-
-    public RawPayload()
-    {
     }
   }
 

@@ -706,7 +706,7 @@ public void ONCLIENTMESSAGE ( SimplSharpString MSG , ushort STATUS )
         __context__.SourceCodeLine = 169;
         // DIAGNOSTICS is written before LOGGEDIN. Logic triggered by the LOGGEDIN change therefore
         // already sees the matching message text.
-        DIAGNOSTICS__DOLLAR__ . UpdateValue ( ((object)(MSG))  . ToString ( )  ) ; 
+        DIAGNOSTICS__DOLLAR__ . UpdateValue ( MSG  . ToString ( )  ) ; 
         __context__.SourceCodeLine = 170;
         // LOGGEDIN follows the STATUS passed with each message. A message that reports 0 clears
         // the login output even while the connection status stays 2.
@@ -731,9 +731,9 @@ public void ONLCDDISPLAYUPDATED ( SimplSharpString LINE1 , SimplSharpString LINE
         __context__.SourceCodeLine = 176;
         // SimplSharpString is converted via object.ToString() to get the plain string that
         // UpdateValue takes.
-        LCDLINE1__DOLLAR__ . UpdateValue ( ((object)(LINE1))  . ToString ( )  ) ; 
+        LCDLINE1__DOLLAR__ . UpdateValue ( LINE1  . ToString ( )  ) ; 
         __context__.SourceCodeLine = 177;
-        LCDLINE2__DOLLAR__ . UpdateValue ( ((object)(LINE2))  . ToString ( )  ) ; 
+        LCDLINE2__DOLLAR__ . UpdateValue ( LINE2  . ToString ( )  ) ; 
         
         
     }

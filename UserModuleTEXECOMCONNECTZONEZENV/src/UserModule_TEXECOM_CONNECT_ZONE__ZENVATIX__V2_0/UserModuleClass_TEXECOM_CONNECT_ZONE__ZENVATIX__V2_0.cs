@@ -354,8 +354,8 @@ namespace UserModule_TEXECOM_CONNECT_ZONE__ZENVATIX__V2_0
             ZONENUM = new UShortParameter(ZONENUM__Parameter__, this);
             m_ParameterList.Add(ZONENUM__Parameter__, ZONENUM);
 
-            OMIT_ZONE.OnDigitalPush.Add(new InputChangeHandlerWrapper(new Amib.Threading.Internal.SmartThreadSPLUSGLobalEventHandler(OMIT_ZONE_OnPush_0), false));
-            UNOMIT_ZONE.OnDigitalPush.Add(new InputChangeHandlerWrapper(new Amib.Threading.Internal.SmartThreadSPLUSGLobalEventHandler(UNOMIT_ZONE_OnPush_1), false));
+            OMIT_ZONE.OnDigitalPush.Add(new InputChangeHandlerWrapper(OMIT_ZONE_OnPush_0, false));
+            UNOMIT_ZONE.OnDigitalPush.Add(new InputChangeHandlerWrapper(UNOMIT_ZONE_OnPush_1, false));
 
             // The NVRAM structure declares no fields, so this module persists no values.
             _SplusNVRAM.PopulateCustomAttributeList(true);

@@ -57,13 +57,13 @@ namespace syneRio
       args.IsTampered((zoneState & TexecomProtocol.ZoneStatusFlags.Short) == TexecomProtocol.ZoneStatusFlags.Tampered);
       args.IsShort((zoneState & TexecomProtocol.ZoneStatusFlags.Short) == TexecomProtocol.ZoneStatusFlags.Short);
       // Bits 2 to 7 are read on their own and can be combined with any of the four states.
-      args.IsZoneInFault(((uint) zoneState & 4U) > 0U);
-      args.IsFailedTest(((uint) zoneState & 8U) > 0U);
-      args.IsAlarmed(((uint) zoneState & 16U) > 0U);
-      args.IsManualBypassed(((uint) zoneState & 32U) > 0U);
-      args.IsAutoBypassed(((uint) zoneState & 64U) > 0U);
-      args.IsZoneMasked(((uint) zoneState & 128U) > 0U);
-      zoneStateResponse((object) null, args);
+      args.IsZoneInFault((zoneState & TexecomProtocol.ZoneStatusFlags.ZoneInFault) != 0);
+      args.IsFailedTest((zoneState & TexecomProtocol.ZoneStatusFlags.FailedTest) != 0);
+      args.IsAlarmed((zoneState & TexecomProtocol.ZoneStatusFlags.Alarmed) != 0);
+      args.IsManualBypassed((zoneState & TexecomProtocol.ZoneStatusFlags.ManualBypassed) != 0);
+      args.IsAutoBypassed((zoneState & TexecomProtocol.ZoneStatusFlags.AutoBypassed) != 0);
+      args.IsZoneMasked((zoneState & TexecomProtocol.ZoneStatusFlags.ZoneMasked) != 0);
+      zoneStateResponse(null, args);
     }
 
     private static StatusDispatcher.PanelStatusHandler armStateResponse;
@@ -96,10 +96,10 @@ namespace syneRio
       args.IsInExit(state == TexecomProtocol.AreaState.InExit);
       args.IsInAlarm(state == TexecomProtocol.AreaState.InAlarm);
       args.IsPartArmed(state == TexecomProtocol.AreaState.PartArmed);
-      armStateResponse((object) null, args);
+      armStateResponse(null, args);
     }
 
-    private static TexecomConnectManager connectManager = (TexecomConnectManager) null;
+    private static TexecomConnectManager connectManager = null;
 
     /// <summary>
     /// Only one manager can be registered per program. A second call throws and leaves the first

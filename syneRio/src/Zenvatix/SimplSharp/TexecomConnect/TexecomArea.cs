@@ -27,7 +27,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         {
             Area = area;
             syneRio.StatusDispatcher.AddPanelHandler(new syneRio.StatusDispatcher.PanelStatusHandler(OnPanelStatus));
-            syneRio.StatusDispatcher.RegisterArea((int)area);
+            syneRio.StatusDispatcher.RegisterArea(area);
         }
         void OnPanelStatus(object sender, syneRio.PanelStatusArgs eventArgs)
         {

@@ -863,7 +863,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                 case TexecomProtocol.LogCategory.Zone:
                     // unpack and set new zone state
                     var zoneNo = buffer[0];
-                    var zoneState = (TexecomProtocol.ZoneStatusFlags)(buffer[1] & 0xFF);
+                    var zoneState = (TexecomProtocol.ZoneStatusFlags)buffer[1];
                     StatusDispatcher.RaiseSecurityStatus(zoneNo, zoneState);
                     this.printDiag("Zone: " + zoneNo + " changed to: " + zoneState);
                     break;
@@ -1098,7 +1098,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     }
                     else
                     {
-                        this.printDiag(String.Format("Command retries exceeded"));
+                        this.printDiag("Command retries exceeded");
                         ErrorLog.Notice("retries exceeded for command {0}", this.currentMessage.Kind);
                         // Marked complete so the loop moves on; the command is dropped without
                         // further notice to the caller, and heartbeats stop waiting on it.

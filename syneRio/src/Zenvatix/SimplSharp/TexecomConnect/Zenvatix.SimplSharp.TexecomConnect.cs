@@ -228,20 +228,20 @@ namespace syneRio
     /// </summary>
     public static byte ComputeCrc(byte[] data, int offset, int count)
     {
-      byte num1 = byte.MaxValue;
-      byte num2 = 133;
+      byte crc = byte.MaxValue;
+      byte polynomial = 133;
       for (int index = 0; index < count; ++index)
       {
-        num1 ^= data[offset + index];
-        for (int length = 8; length > 0; --length)
+        crc ^= data[offset + index];
+        for (int bit = 8; bit > 0; --bit)
         {
-          if (((int) num1 & 128) == 128)
-            num1 = (byte) ((int) num1 << 1 ^ (int) num2);
+          if ((crc & 128) == 128)
+            crc = (byte) (crc << 1 ^ polynomial);
           else
-            num1 <<= 1;
+            crc <<= 1;
         }
       }
-      return num1;
+      return crc;
     }
 
     /// <summary>
@@ -254,28 +254,28 @@ namespace syneRio
       // for the total to fit in a byte.
       if (payload.Length > 250)
         throw new ArgumentOutOfRangeException("The payload length exceeds 250 bytes");
-      byte[] destinationArray = new byte[payload.Length + 5];
-      destinationArray[0] = (byte) 116;
+      byte[] frame = new byte[payload.Length + 5];
+      frame[0] = (byte) 116;
       switch (direction)
       {
         case TexecomProtocol.MessageDirection.Command:
-          destinationArray[1] = (byte) 67;
+          frame[1] = (byte) 67;
           break;
         case TexecomProtocol.MessageDirection.Response:
-          destinationArray[1] = (byte) 82;
+          frame[1] = (byte) 82;
           break;
         case TexecomProtocol.MessageDirection.Unsolicited:
-          destinationArray[1] = (byte) 77;
+          frame[1] = (byte) 77;
           break;
         default:
           throw new ArgumentException("Unhandled message type");
       }
       // Example: a 2-byte payload gives a 7-byte frame with 7 in this byte.
-      destinationArray[2] = (byte) (payload.Length + 5);
-      destinationArray[3] = sequence;
-      Array.Copy((Array) payload, 0, (Array) destinationArray, 4, payload.Length);
-      destinationArray[payload.Length + 4] = TexecomProtocol.ComputeCrc(destinationArray, 0, payload.Length + 4);
-      return destinationArray;
+      frame[2] = (byte) (payload.Length + 5);
+      frame[3] = sequence;
+      Array.Copy(payload, 0, frame, 4, payload.Length);
+      frame[payload.Length + 4] = TexecomProtocol.ComputeCrc(frame, 0, payload.Length + 4);
+      return frame;
     }
 
     /// <summary>
@@ -296,11 +296,11 @@ namespace syneRio
     {
       direction = TexecomProtocol.MessageDirection.Unhandled;
       messageType = 0;
-      payload = (byte[]) null;
+      payload = null;
       length = 0;
       if (available <= offset)
         return TexecomProtocol.ParseResult.CannotTest;
-      if ((int) buffer[offset] != 116)
+      if (buffer[offset] != 116)
       {
         // MatchesPrefix takes a last valid index, hence available - 1.
         if (TexecomProtocol.MatchesPrefix(buffer, offset, available - 1, TexecomProtocol.ModemResetPrefix))
@@ -315,7 +315,7 @@ namespace syneRio
       }
       if (available <= offset + 1)
         return TexecomProtocol.ParseResult.Incomplete1;
-      switch ((int) buffer[offset + 1])
+      switch (buffer[offset + 1])
       {
         case 67:
           direction = TexecomProtocol.MessageDirection.Command;
@@ -332,7 +332,7 @@ namespace syneRio
       }
       if (available > offset + 2)
       {
-        length = (int) buffer[offset + 2];
+        length = buffer[offset + 2];
         // The shortest frame is 6 bytes: four header bytes, the message type and the CRC.
         if (length < 6)
           return TexecomProtocol.ParseResult.BadLength;
@@ -343,12 +343,12 @@ namespace syneRio
             return TexecomProtocol.ParseResult.BadLength;
           // The first payload byte from BuildMessage, the command code, comes back as messageType
           // and is left out of the returned payload.
-          messageType = (int) buffer[offset + 4];
+          messageType = buffer[offset + 4];
           payload = new byte[length - 6];
-          Array.Copy((Array) buffer, offset + 5, (Array) payload, 0, payload.Length);
+          Array.Copy(buffer, offset + 5, payload, 0, payload.Length);
           // The CRC is checked last, so payload and messageType are filled in even when the result
           // is BadCRC.
-          return (int) TexecomProtocol.ComputeCrc(buffer, offset, length - 1) != (int) buffer[offset + length - 1] ? TexecomProtocol.ParseResult.BadCRC : TexecomProtocol.ParseResult.Ok;
+          return TexecomProtocol.ComputeCrc(buffer, offset, length - 1) != buffer[offset + length - 1] ? TexecomProtocol.ParseResult.BadCRC : TexecomProtocol.ParseResult.Ok;
         }
         return TexecomProtocol.ParseResult.Incomplete3;
       }
@@ -363,7 +363,7 @@ namespace syneRio
     {
       for (int index = 0; index < prefix.Length; ++index)
       {
-        if (offset + index > lastIndex || (int) buffer[offset + index] != (int) prefix[index])
+        if (offset + index > lastIndex || buffer[offset + index] != prefix[index])
           return false;
       }
       return true;
@@ -371,22 +371,22 @@ namespace syneRio
 
     public static byte[] BuildOmitZone(int zone)
     {
-      return new byte[2]{ (byte) 4, (byte) zone };
+      return new byte[2]{ (byte) TexecomProtocol.CommandCode.OmitZone, (byte) zone };
     }
 
     public static byte[] BuildUnomitZone(int zone)
     {
-      return new byte[2]{ (byte) 5, (byte) zone };
+      return new byte[2]{ (byte) TexecomProtocol.CommandCode.UnomitZone, (byte) zone };
     }
 
     public static byte[] BuildKeyPress(TexecomKeyPress key)
     {
-      return new byte[2]{ (byte) 12, (byte) key };
+      return new byte[2]{ (byte) TexecomProtocol.CommandCode.SendKeyPress, (byte) key };
     }
 
     public static byte[] BuildGetLcdDisplay()
     {
-      return new byte[1]{ (byte) 13 };
+      return new byte[1]{ (byte) TexecomProtocol.CommandCode.GetLcdDisplay };
     }
 
     /// <summary>
@@ -394,13 +394,11 @@ namespace syneRio
     /// </summary>
     public static byte[] BuildSetEventMessages(TexecomProtocol.EventSubscription subscription)
     {
-      byte[] numArray = new byte[3];
-      byte num = (byte) ((uint) subscription & (uint) byte.MaxValue);
-      byte @byte = (byte) ((int) subscription >> 8);
-      numArray[0] = (byte) 37;
-      numArray[1] = num;
-      numArray[2] = @byte;
-      return numArray;
+      byte[] payload = new byte[3];
+      payload[0] = (byte) TexecomProtocol.CommandCode.SetEventMessages;
+      payload[1] = (byte) ((int) subscription & byte.MaxValue);
+      payload[2] = (byte) ((int) subscription >> 8);
+      return payload;
     }
 
     /// <summary>
@@ -408,10 +406,10 @@ namespace syneRio
     /// </summary>
     public static byte[] BuildLogOn(string password)
     {
-      byte[] numArray = new byte[1 + System.Text.Encoding.ASCII.GetByteCount(password)];
-      numArray[0] = (byte) 1;
-      Array.Copy((Array) System.Text.Encoding.ASCII.GetBytes(password), 0, (Array) numArray, 1, System.Text.Encoding.ASCII.GetByteCount(password));
-      return numArray;
+      byte[] payload = new byte[1 + Encoding.ASCII.GetByteCount(password)];
+      payload[0] = (byte) TexecomProtocol.CommandCode.LogOn;
+      Array.Copy(Encoding.ASCII.GetBytes(password), 0, payload, 1, Encoding.ASCII.GetByteCount(password));
+      return payload;
     }
 
     public static byte[] BuildGetZoneState(int firstZone, int zoneCount)
@@ -420,61 +418,61 @@ namespace syneRio
       // 255.
       if (zoneCount < 1 || zoneCount > 168)
         throw new ArgumentOutOfRangeException("Zone count must be between 1 and 168, even on the 640");
-      byte[] numArray = new byte[3];
-      numArray[0] = (byte) 2;
-      numArray[1] = (byte) firstZone;
-      numArray[2] = (byte) zoneCount;
-      return numArray;
+      byte[] payload = new byte[3];
+      payload[0] = (byte) TexecomProtocol.CommandCode.GetZoneState;
+      payload[1] = (byte) firstZone;
+      payload[2] = (byte) zoneCount;
+      return payload;
     }
 
     public static byte[] BuildAreaCommand(int area, TexecomAreaCommand command)
     {
       // Layout: code, mode, then a 16-bit area mask with areas 9 to 16 in byte 2 and areas 1 to 8
       // in byte 3.
-      byte[] numArray = new byte[4]{ (byte) 0, (byte) 0, (byte) 0, (byte) 0 };
-      numArray[0] = (byte) 6;
+      byte[] payload = new byte[4];
+      payload[0] = (byte) TexecomProtocol.CommandCode.ArmAreas;
       switch (command)
       {
         case TexecomAreaCommand.DoFullArm:
-          numArray[1] = (byte) 0;
+          payload[1] = (byte) 0;
           break;
         case TexecomAreaCommand.DoPartArm1:
-          numArray[1] = (byte) 1;
+          payload[1] = (byte) 1;
           break;
         case TexecomAreaCommand.DoPartArm2:
-          numArray[1] = (byte) 2;
+          payload[1] = (byte) 2;
           break;
         case TexecomAreaCommand.DoPartArm3:
-          numArray[1] = (byte) 3;
+          payload[1] = (byte) 3;
           break;
       }
       // Example: area 10 gives index 3 - 9/8 = 2 and bit 9 % 8 = 1, so byte 2 = 0x02. area must be
       // 1 to 16 to land in the mask bytes. Only one area bit is ever set.
-      numArray[3 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
-      return numArray;
+      payload[3 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
+      return payload;
     }
 
     public static byte[] BuildDisarmAreas(int area)
     {
-      byte[] numArray = new byte[2]{ (byte) 0, (byte) 0 };
-      numArray[0] = (byte) 8;
+      byte[] payload = new byte[2];
+      payload[0] = (byte) TexecomProtocol.CommandCode.DisarmAreas;
       // Here the mask is a single byte, so area must be 1 to 8. Area 3 gives byte 1 = 0x04.
-      numArray[1 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
-      return numArray;
+      payload[1 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
+      return payload;
     }
 
     public static byte[] BuildResetAreas(int area)
     {
-      byte[] numArray = new byte[2]{ (byte) 0, (byte) 0 };
-      numArray[0] = (byte) 9;
+      byte[] payload = new byte[2];
+      payload[0] = (byte) TexecomProtocol.CommandCode.ResetAreas;
       // Same single-byte mask as disarm. area must be 1 to 8.
-      numArray[1 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
-      return numArray;
+      payload[1 - (area - 1) / 8] = (byte) (1 << (area - 1) % 8);
+      return payload;
     }
 
     public static byte[] BuildGetDateTime()
     {
-      return new byte[1]{ (byte) 23 };
+      return new byte[1]{ (byte) TexecomProtocol.CommandCode.GetDateTime };
     }
 
     /// <summary>
@@ -484,25 +482,22 @@ namespace syneRio
     /// </summary>
     public static string[] ParseLcdDisplay(byte[] payload)
     {
-      string[] strArray;
-      string[] strArray1 = new string[2] { "BAD LCD", "RESPONSE" };
-      strArray = strArray1;
-      bool flag = payload.Length != 1 || TexecomProtocol.IsAck(payload);
-      if (!flag)
+      string[] lines = new string[2] { "BAD LCD", "RESPONSE" };
+      if (payload.Length == 1 && !TexecomProtocol.IsAck(payload))
       {
-        ErrorLog.Error("{0}: NAK received from LCD request. Please check your panel settings and UDL password", new object[1] { (object) TexecomProtocol.LogSource });
+        ErrorLog.Error("{0}: NAK received from LCD request. Please check your panel settings and UDL password", TexecomProtocol.LogSource);
       }
       try
       {
-        strArray[0] = System.Text.Encoding.ASCII.GetString(payload, 0, 16);
-        strArray[1] = System.Text.Encoding.ASCII.GetString(payload, 16, 16);
+        lines[0] = Encoding.ASCII.GetString(payload, 0, 16);
+        lines[1] = Encoding.ASCII.GetString(payload, 16, 16);
       }
       catch (Exception ex)
       {
-        ErrorLog.Error("{0}: {1}", new object[2] { (object) TexecomProtocol.LogSource, (object) ex.Message });
-        ErrorLog.Notice("Texecom LCD Payload: Length = " + (object) payload.Length);
+        ErrorLog.Error("{0}: {1}", TexecomProtocol.LogSource, ex.Message);
+        ErrorLog.Notice("Texecom LCD Payload: Length = " + payload.Length);
       }
-      return strArray;
+      return lines;
     }
 
     /// <summary>
@@ -513,12 +508,12 @@ namespace syneRio
     {
       if (payload != null && payload.Length != 0)
       {
-        List<TexecomProtocol.ZoneStatusFlags> rList = new List<TexecomProtocol.ZoneStatusFlags>();
-        foreach (byte num in payload)
-          rList.Add((TexecomProtocol.ZoneStatusFlags) num);
-        return rList;
+        List<TexecomProtocol.ZoneStatusFlags> flags = new List<TexecomProtocol.ZoneStatusFlags>();
+        foreach (byte state in payload)
+          flags.Add((TexecomProtocol.ZoneStatusFlags) state);
+        return flags;
       }
-      return (List<TexecomProtocol.ZoneStatusFlags>) null;
+      return null;
     }
 
     public static bool IsAckLogOn(byte[] payload)
@@ -569,9 +564,9 @@ namespace syneRio
     {
       if (payload != null && payload.Length != 0)
       {
-        if ((int) payload[0] == 6)
+        if (payload[0] == 6)
           return true;
-        if ((int) payload[0] == 21)
+        if (payload[0] == 21)
           return false;
         throw new Exception("Unexpected item in payload");
       }
@@ -582,7 +577,7 @@ namespace syneRio
     {
       CrestronConsole.PrintLine(title);
       for (int index = offset; index < offset + count; ++index)
-        CrestronConsole.Print("[{0:x02}] ", new object[1]{ (object) data[index] });
+        CrestronConsole.Print("[{0:x02}] ", data[index]);
       CrestronConsole.PrintLine("");
     }
   }
@@ -810,34 +805,29 @@ namespace syneRio
   {
     public static void WriteDebug(Action<string> write, string source, string method, string message, params object[] args)
     {
-      string str1 = DebugLog.Format(message, args);
-      write(string.Format("Zenvatix Debug:{0} - {1}: {2}", (object) source, (object) method, (object) str1));
+      write(string.Format("Zenvatix Debug:{0} - {1}: {2}", source, method, DebugLog.Format(message, args)));
     }
 
     public static void WriteDebugIf(bool enabled, string source, string method, string message, params object[] args)
     {
       if (!enabled)
         return;
-      string str1 = DebugLog.Format(message, args);
-      ErrorLog.Notice(string.Format("Zenvatix Debug:{0} - {1}: {2}", (object) source, (object) method, (object) str1));
+      ErrorLog.Notice(string.Format("Zenvatix Debug:{0} - {1}: {2}", source, method, DebugLog.Format(message, args)));
     }
 
     public static void LogError(string source, string method, string message, params object[] args)
     {
-      string str1 = DebugLog.Format(message, args);
-      ErrorLog.Error(string.Format("Zenvatix:{0} - {1}: {2}", (object) source, (object) method, (object) str1));
+      ErrorLog.Error(string.Format("Zenvatix:{0} - {1}: {2}", source, method, DebugLog.Format(message, args)));
     }
 
     public static void LogWarning(string source, string method, string message, params object[] args)
     {
-      string str1 = DebugLog.Format(message, args);
-      ErrorLog.Warn(string.Format("Zenvatix:{0} - {1}: {2}", (object) source, (object) method, (object) str1));
+      ErrorLog.Warn(string.Format("Zenvatix:{0} - {1}: {2}", source, method, DebugLog.Format(message, args)));
     }
 
     public static void LogNotice(string source, string method, string message, params object[] args)
     {
-      string str1 = DebugLog.Format(message, args);
-      ErrorLog.Notice(string.Format("Zenvatix:{0} - {1}: {2}", (object) source, (object) method, (object) str1));
+      ErrorLog.Notice(string.Format("Zenvatix:{0} - {1}: {2}", source, method, DebugLog.Format(message, args)));
     }
 
     public static void LogTrace(string source, string method, string message, params object[] args)

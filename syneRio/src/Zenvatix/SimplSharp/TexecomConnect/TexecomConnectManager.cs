@@ -51,7 +51,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         /// </summary>
         internal int QueueIntervalMs = 250;
         internal int ResponseWaitTicks;
-        private int packetRetrys = 0;
+        private int retryCount = 0;
         private byte[] recvBuffer;
         private ConnectionState serverConnectionState;
         private IPAddress serverIP;
@@ -252,8 +252,8 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             {
                 if (serverConnectionState != ConnectionState.PendingConnection)
                 {
-                    this.packetRetrys = this.packetRetrys + 1;
-                    if (this.packetRetrys > 4)
+                    this.retryCount = this.retryCount + 1;
+                    if (this.retryCount > 4)
                     {
                         this.printDiag("Connection retries exceeded - starting over...");
                         serverConnectionState = ConnectionState.PendingConnection;
@@ -268,7 +268,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     break;
                 // The counter is cleared here so login attempts start again from 1 once connected.
                 case ConnectionState.PendingConnection:
-                    this.packetRetrys = 0;
+                    this.retryCount = 0;
                     serverConnectionState = ConnectionState.ConnectionInProgress;
                     var connectionResult = this.socket.ConnectToServerAsync(this.ClientSocketConnect);
                     this.printDiag(string.Format("ConnectAsync returned: {0}", connectionResult));
@@ -280,8 +280,8 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     // Counts login attempts, one per heartbeat: attempts 1 to 4 send a logon, and
                     // the fifth heartbeat drops the socket and reconnects. Any validly parsed
                     // message clears the counter.
-                    ++this.packetRetrys;
-                    if (this.packetRetrys <= 4)
+                    ++this.retryCount;
+                    if (this.retryCount <= 4)
                     {
                         this.printDiag("Attempting log in...");
                         var message = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildLogOn(this.serverUDL));
@@ -290,7 +290,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                         // at the attempt number, so later attempts get fewer resends from the
                         // worker loop; for example, attempt 3 is sent with SendCount 4 and is never
                         // resent.
-                        var loginMessage = new QueuedCommand { Kind = CommandKind.Login, SequenceNumber = this.stateSeqNo, WaitForResponse = false, Payload = message, IsComplete = false, SendCount = this.packetRetrys };
+                        var loginMessage = new QueuedCommand { Kind = CommandKind.Login, SequenceNumber = this.stateSeqNo, WaitForResponse = false, Payload = message, IsComplete = false, SendCount = this.retryCount };
                         this.addTexecomMessageToQueue(loginMessage);
                     }
                     else
@@ -318,7 +318,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                     {
                         this.printDiag("Heartbeat while idle - Keepalive");
                         byte[] dateCommand = TexecomProtocol.BuildMessage(TexecomProtocol.MessageDirection.Command, this.stateSeqNo, TexecomProtocol.BuildGetDateTime());
-                        var dateMessage = new QueuedCommand { Kind = CommandKind.DateMsg, SequenceNumber = this.stateSeqNo, WaitForResponse = true, Payload = dateCommand, IsComplete = false, SendCount = packetRetrys };
+                        var dateMessage = new QueuedCommand { Kind = CommandKind.DateMsg, SequenceNumber = this.stateSeqNo, WaitForResponse = true, Payload = dateCommand, IsComplete = false, SendCount = retryCount };
                         this.addTexecomMessageToQueue(dateMessage);
                     }
                     break;
@@ -372,7 +372,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             serverConnectionState = ConnectionState.ConnectedPreAuth;
             this.tcpBytes = 0;
             this.stateSeqNo = 0;
-            this.packetRetrys = 0;
+            this.retryCount = 0;
             this.zoneStateInitial = false;
             if (timer != null)
             {
@@ -524,7 +524,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
                         case TexecomProtocol.ParseResult.Ok:
                             {
                                 packetIndex += bytesConsumed;
-                                this.packetRetrys = 0;
+                                this.retryCount = 0;
                                 switch (commandOrResponse)
                                 {
                                     case TexecomProtocol.MessageDirection.Response:

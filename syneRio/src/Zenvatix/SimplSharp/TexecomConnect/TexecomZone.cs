@@ -147,7 +147,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
             // Zone is assigned before the handler is added, so updates are filtered against the
             // new number.
             Zone = zone;
-            StatusDispatcher.AddStatusHandler(new StatusDispatcher.SecurityStatusHandler(TexeConnect_StateUpdateEvent));
+            StatusDispatcher.AddStatusHandler(new StatusDispatcher.SecurityStatusHandler(OnSecurityStatus));
             StatusDispatcher.RegisterZone(zone);
         }
 
@@ -155,7 +155,7 @@ namespace Zenvatix.SimplSharp.TexecomConnect
         /// Runs for every status update the dispatcher raises. Each callback fires only when its
         /// flag differs from the last value seen for this zone.
         /// </summary>
-        private void TexeConnect_StateUpdateEvent(object sender, SecurityStatusArgs e)
+        private void OnSecurityStatus(object sender, SecurityStatusArgs e)
         {
             // Updates for other zone numbers are ignored, so the cached flags only ever hold this
             // zone's state.
